@@ -52,17 +52,17 @@ public class player_arms : MonoBehaviour
             // Y, and that is the only thing used to pick the flight direction.
             if (gameObject.transform.rotation.y == 0)
             {
-                transform.Translate(Vector3.right * speed/2 * Time.deltaTime, Space.Self);
+                transform.Translate(Vector3.right * speed/2 * Time.deltaTime, Space.World);
             }
             else
             {
-                transform.Translate(Vector3.left * speed/2 * Time.deltaTime, Space.Self);
+                transform.Translate(Vector3.left * speed/2 * Time.deltaTime, Space.World);
             }
 
         }
         else if ( Arms_mode == arms_mode.Ballistic )
         {
-            transform.Translate(Vector3.right * speed * Time.deltaTime, Space.World);
+            transform.Translate(Vector3.right * speed * Time.deltaTime, Space.Self);
         }
     }
 

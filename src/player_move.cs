@@ -633,7 +633,7 @@ public class player_move : MonoBehaviour {
                 {
                     // Only cubes with one of these five IDs can be punched; any other ID is
                     // ignored.
-                    if (_cube.cube_ID == cube.Cube_ID.blue || _cube.cube_ID == cube.Cube_ID.normal || _cube.cube_ID == cube.Cube_ID.red || _cube.cube_ID == cube.Cube_ID.yellow || _cube.cube_ID == cube.Cube_ID.gold)//cube_ID==cube.Cube_ID.blue代表不是窜动状态
+                    if (_cube.cube_ID == cube.Cube_ID.blue || _cube.cube_ID == cube.Cube_ID.green || _cube.cube_ID == cube.Cube_ID.red || _cube.cube_ID == cube.Cube_ID.yellow || _cube.cube_ID == cube.Cube_ID.gold)//cube_ID==cube.Cube_ID.blue代表不是窜动状态
                     {
                         List<cube> cube_list = player_arms.blow(hit);
                         // blow() is indexed at 0 without a count check, so it must return at least
@@ -1150,21 +1150,21 @@ public class player_move : MonoBehaviour {
 
 
 
-        // Probing upward from below the feet, a moving (is_tween) cube there is made solid again
+        // Probing downward from below the feet, a moving (is_tween) cube there is made solid again
         // so it can carry the player.
-        if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f)&&collision.gameObject.layer==8 )
+        if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f)&&collision.gameObject.layer==8 )
         {
-            if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f))
+            if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f))
             {
-                if (!Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f).collider.isTrigger)
+                if (!Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f).collider.isTrigger)
                 {
-                    if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f).collider.tag.Contains("cube"))
+                    if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f).collider.tag.Contains("cube"))
                     {
-                        if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f).collider.tag.Contains("cube"))
+                        if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f).collider.tag.Contains("cube"))
                         {
-                            if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f).collider.transform.GetComponent<cube>().is_tween)
+                            if (Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f).collider.transform.GetComponent<cube>().is_tween)
                             {
-                                Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.up, 0.535f).collider.isTrigger = false;
+                                Physics2D.Raycast(new Vector2(_x, _y-0.556f), Vector2.down, 0.535f).collider.isTrigger = false;
                             }
                         }  
                     }
