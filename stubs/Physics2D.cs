@@ -12,6 +12,10 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1;
 
+        /// <summary>Where the last physics step left the body, to tell which way it has moved since.</summary>
+        [NonSerialized]
+        internal Vector2? last_position;
+
         public Vector2 position
         {
             get => transform.position;
@@ -119,39 +123,40 @@ namespace UnityEngine
             List<Rigidbody2D> bodies = Engine.objects.Where(o => o && o.activeInHierarchy)
                 .SelectMany(o => o.components.OfType<Rigidbody2D>())
                 .OrderBy(b => b.transform.position.y).ToList();
+            HashSet<GameObject> moving = new HashSet<GameObject>(bodies.Select(b => b.gameObject));
             foreach (Rigidbody2D body in bodies)
             {
                 body.velocity += gravity * body.gravityScale * dt;
                 body.position += body.velocity * dt;
+                Vector2 moved = body.position - (body.last_position ?? body.position - body.velocity * dt);
                 Collider2D own = body.GetComponent<Collider2D>();
-                if (own == null || !own.enabled || own.isTrigger)
-                {
-                    continue;
-                }
-                foreach (Collider2D other in colliders.Where(c => !c.isTrigger && c.gameObject != own.gameObject))
+                foreach (Collider2D other in colliders.Where(c => own != null && own.enabled && !own.isTrigger && !c.isTrigger && c.gameObject != own.gameObject))
                 {
                     (float x, float y) = Overlap(own, other);
                     if (x <= depth || y <= depth)
                     {
                         continue;
                     }
-                    // A box that moved into a solid one is pushed back out on the shallower axis.
-                    if (x < y)
+                    // A body that moved into a solid box is pushed back out on the shallower axis; a
+                    // box that has no body stops it whichever way it came.
+                    bool fixed_box = !moving.Contains(other.gameObject);
+                    Vector2 toward = other.center - own.center;
+                    if (x < y && (fixed_box || toward.x * moved.x > 0))
                     {
-                        body.position += new Vector2(own.center.x < other.center.x ? -x : x, 0);
+                        body.position += new Vector2(toward.x > 0 ? -x : x, 0);
                         body.velocity.x = 0;
                     }
-                    else
+                    else if (x >= y && (fixed_box || toward.y * moved.y > 0))
                     {
-                        body.position += new Vector2(0, own.center.y < other.center.y ? -y : y);
+                        body.position += new Vector2(0, toward.y > 0 ? -y : y);
                         body.velocity.y = 0;
                     }
                 }
+                body.last_position = body.position;
             }
 
             HashSet<(int, int, bool)> now = new HashSet<(int, int, bool)>();
             List<(Collider2D a, Collider2D b, bool trigger, bool enter)> pairs = new List<(Collider2D, Collider2D, bool, bool)>();
-            HashSet<GameObject> moving = new HashSet<GameObject>(bodies.Select(b => b.gameObject));
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
