@@ -42,6 +42,9 @@ namespace UnityEngine
         /// <summary>Copies a GameObject with its children and components, as a new root object.</summary>
         public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Copy((GameObject)(Object)original);
 
+        /// <summary>The components of that type on active objects.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.objects.Where(o => o && o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
+
         /// <summary>Removes the object at the end of the frame, or after t seconds.</summary>
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
     }
