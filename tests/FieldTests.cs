@@ -54,7 +54,7 @@ public class FieldTests : RoundPlay
         Block(cube.Cube_ID.blue, 8, 1);
         Block(cube.Cube_ID.artillery, 8, 4, true);
         Do("wait 3");
-        Assert.Empty(GameObject.FindGameObjectsWithTag("cube").Where(o => Mathf.Abs(o.transform.position.x - X(8)) < 0.1f));
+        Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("cube"), o => Mathf.Abs(o.transform.position.x - X(8)) < 0.1f);
         Assert.Equal(11, Blocks(cube.Cube_ID.red).Length);
         Assert.True(player.is_live);
 

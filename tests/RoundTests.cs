@@ -41,7 +41,7 @@ public class RoundTests : RoundPlay
         Assert.False(spawned.GetComponent<Collider2D>().isTrigger);
         Assert.Equal(-1.43f, spawned.transform.position.y, 1);
         Assert.True(Logged("sure"));
-        Assert.True(GameObject.Find("Main Camera").GetComponent<PlayMakerFSM>().Fsm.events.Contains("shake"));
+        Assert.Contains("shake", GameObject.Find("Main Camera").GetComponent<PlayMakerFSM>().Fsm.events);
 
         // With eleven columns taken, the next block goes to the twelfth.
         round.cube_positions.Clear();
