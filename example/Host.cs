@@ -150,6 +150,8 @@ public class Host
         }
         _output.WriteLine("blocks: " + Count(GameObject.FindGameObjectsWithTag("cube").Select(o => o.GetComponent<cube>().cube_ID.ToString())));
         _output.WriteLine("coins: " + GameObject.FindGameObjectsWithTag("gold").Length);
+        _output.WriteLine("labels: " + string.Join(", ", game.GetComponentsInChildren<grade>().Select(g => g.GetComponent<TextMesh>().text)
+            .Concat(game.GetComponentsInChildren<evaluate>().Select(e => e.GetComponent<TextMesh>().text))));
         _output.WriteLine("props: " + Count(GameObject.FindGameObjectsWithTag("prop").Select(o => o.GetComponent<Prop>().prop_ID.ToString())));
     }
 

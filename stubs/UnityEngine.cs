@@ -87,6 +87,9 @@ namespace UnityEngine
         /// <summary>Searches this object and all its children, active or not.</summary>
         public T GetComponentInChildren<T>() => Descendants().SelectMany(o => o.components.OfType<T>()).FirstOrDefault();
 
+        /// <summary>The components of that type on this object and its active children.</summary>
+        public T[] GetComponentsInChildren<T>() => Descendants().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
+
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T();
