@@ -85,6 +85,11 @@ public class AttackTests : RoundPlay
         Do("stick -1", "stick 0", "attack");
         Assert.Equal(5 - 1.4f, beside.life_time, 3);
         Assert.Equal(5, further.life_time);
+        Assert.Equal("blue", beside.GetComponent<SpriteRenderer>().sprite.name);
+
+        // Below half its life a block cracks.
+        Do("wait 0.3", "attack");
+        Assert.Equal("blue_pohuai", beside.GetComponent<SpriteRenderer>().sprite.name);
     }
 
     [Fact]

@@ -41,7 +41,13 @@ public class RoundTests : RoundPlay
         Assert.False(spawned.GetComponent<Collider2D>().isTrigger);
         Assert.Equal(-1.43f, spawned.transform.position.y, 1);
         Assert.True(Logged("sure"));
-        Assert.Contains("shake", GameObject.Find("Main Camera").GetComponent<PlayMakerFSM>().Fsm.events);
+        PlayMakerFSM camera = GameObject.Find("Main Camera").GetComponent<PlayMakerFSM>();
+        Assert.Contains("shake", camera.Fsm.events);
+        Assert.True(camera.Fsm.Variables.FindFsmVector3("shake").Value.x > 0);
+
+        // From the ninth second the oldest column is freed as each block comes.
+        Do("wait 3");
+        Assert.Equal(4, round.cube_positions.Count);
 
         // With eleven columns taken, the next block goes to the twelfth.
         round.cube_positions.Clear();
