@@ -141,7 +141,7 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject root, bool was)
         {
             bool now = root.activeInHierarchy;
-            if (was == now)
+            if (was == now || !root)
             {
                 return;
             }
@@ -271,13 +271,13 @@ namespace UnityEngine
                 _destroys.Remove((target, time));
                 if (target is GameObject o && o)
                 {
-                    o.transform.parent = null;
                     foreach (GameObject d in o.Descendants().ToList())
                     {
                         d.destroyed = true;
                         d.components.ForEach(c => c.destroyed = true);
                         objects.Remove(d);
                     }
+                    o.transform.parent = null;
                 }
                 else if (target is Component c && c)
                 {
