@@ -51,7 +51,6 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Physics2D.contacts.Clear();
             Time.timeScale = 1;
-            Time.time = 0;
             Application.quit_requested = false;
             AudioListener.volume = 1;
             AudioListener.pause = false;
@@ -69,7 +68,6 @@ namespace UnityEngine
         {
             frame++;
             Time.deltaTime = frame_time * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (MonoBehaviour behaviour in Behaviours())
             {
                 if (behaviour && behaviour.awoken && !behaviour.started && behaviour.enabled && behaviour.gameObject.activeInHierarchy)

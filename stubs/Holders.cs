@@ -16,12 +16,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool isPlaying { get; private set; }
 
-        /// <summary>The last clip played over the music.</summary>
-        public AudioClip last_one_shot { get; private set; }
-
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) => last_one_shot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class AudioListener : Behaviour
@@ -52,7 +49,6 @@ namespace UnityEngine
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out bool value) && value;
     }
 
     public class CanvasGroup : Behaviour

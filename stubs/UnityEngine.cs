@@ -247,7 +247,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static float fixedDeltaTime => Engine.frame_time;
     }
 
