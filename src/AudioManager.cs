@@ -9,6 +9,7 @@ public class AudioManager : MonoBehaviour, IGameManager {
   private AudioSource _audio_background_source;
   [SerializeField]
   private AudioSource _audio_source;
+  private float _bg_volume = 1;
 
   public ManagerStatus status { get; private set; }
 
@@ -27,7 +28,7 @@ public class AudioManager : MonoBehaviour, IGameManager {
   public float Sound_bg_volume
   {
 	  get { return _audio_background_source.volume; }
-	  set { _audio_background_source.volume = value; }
+	  set { _audio_background_source.volume = _bg_volume = value; }
   }
 
   public bool Sound_mute
@@ -66,9 +67,9 @@ public class AudioManager : MonoBehaviour, IGameManager {
     }
     _audio_background_source.volume = target;
     _audio_background_source.Stop();
-    // The fade leaves the source at zero, so volume goes back to full here, which also overwrites
-    // any music volume set from the settings panel.
-    _audio_background_source.volume = 1;
+    // The fade leaves the source at zero, so volume goes back to the music volume set from the
+    // settings panel (full until one is set).
+    _audio_background_source.volume = _bg_volume;
     _audio_background_source.loop = true;
     _audio_background_source.clip = _clip;
     _audio_background_source.Play();

@@ -126,9 +126,9 @@ public class player_arms : MonoBehaviour
                                 _cube_near.life_time -= power / ((float)cubes.Count / 2);
                                 if (_cube_near.life_time <= 0)
                                 {
-                                    // A neighbour brought to zero by its own damage is skipped, so
-                                    // it is not destroyed here. It is only removed when a later
-                                    // hit calls attacked.
+                                    // A neighbour brought to zero by its own damage breaks here,
+                                    // even though the centre lives on.
+                                    _cube_near.attacked();
                                     continue;
                                 }
                                 _cube_near.attacked();

@@ -682,8 +682,9 @@ public class player_move : MonoBehaviour {
                                     
                                         if (_cube_3.life_time <= 0)
                                         {
-                                            // A chained cube whose life drops to zero here is
-                                            // skipped and not sent attacked(); only survivors are.
+                                            // A chained cube whose life drops to zero here
+                                            // breaks, even though the first cube lives on.
+                                            _cube_3.attacked();
                                             continue;
                                         }
                                         else

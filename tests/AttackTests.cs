@@ -23,6 +23,12 @@ public class AttackTests : RoundPlay
         Do("wait 0.3");
         Assert.Null(GameObject.Find("Spark(Clone)"));
         Assert.Equal("0", Text("Game Panel/Score"));
+
+        // A neighbour that its own share brings to zero breaks, though the block hit lives on.
+        blues[0].life_time = 1;
+        Do("attack", "wait 0.3");
+        Assert.False(blues[0]);
+        Assert.Equal(3, blues[1].life_time);
     }
 
     [Fact]
@@ -90,6 +96,13 @@ public class AttackTests : RoundPlay
         // Below half its life a block cracks.
         Do("wait 0.3", "attack");
         Assert.Equal("blue_pohuai", beside.GetComponent<SpriteRenderer>().sprite.name);
+
+        // A punched group's block that its own share brings to zero breaks, though the block hit lives on.
+        cube near = Block(cube.Cube_ID.blue, 3, 1);
+        near.life_time = 0.5f;
+        Do("wait 0.3", "attack", "wait 0.02");
+        Assert.False(near);
+        Assert.Equal(5 - 2.8f - 1.4f / 1.5f, beside.life_time, 3);
     }
 
     [Fact]

@@ -131,7 +131,7 @@ public class MenuTests : Play
         Assert.InRange(scene.music.volume, 0.1f, 0.2f);
         Do("wait 1.1");
         Assert.Equal("next", scene.music.clip.name);
-        Assert.Equal(1, scene.music.volume);
+        Assert.Equal(0.3f, scene.music.volume);
         Assert.True(scene.music.isPlaying);
     }
 
