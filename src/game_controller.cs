@@ -535,8 +535,7 @@ public class game_controller : MonoBehaviour
         // Twelve columns 1.07 apart, from -5.885 to about 5.885.
         int random = Random.Range(0, 12);
         float x = -5.885f + random * 1.07f;
-        Vector3 pos = new Vector3(x, y, 0);
-        return pos;
+        return new Vector3(x, y, 0);
     }
     public void Create_cube() //选择创建方块的种类以及位置
     {
@@ -558,7 +557,7 @@ public class game_controller : MonoBehaviour
             }
             else
             {
-                GameObject new_cube = (GameObject)Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
+                GameObject new_cube = Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
                 cube_positions.Add(pos);
                 new_cube.transform.position = pos;
                 cube Protocube = new_cube.GetComponent<cube>();
@@ -571,7 +570,7 @@ public class game_controller : MonoBehaviour
         }
         else
         {
-            GameObject new_cube = (GameObject)Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
+            GameObject new_cube = Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
             cube_positions.Add(pos);
             new_cube.transform.position = pos;
             cube Protocube = new_cube.GetComponent<cube>();
@@ -598,7 +597,7 @@ public class game_controller : MonoBehaviour
                 }
                 else if (Mathf.Abs(x - player_x) > 0.535f)
                 {
-                    GameObject new_cube = (GameObject)Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
+                    GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                     new_cube.transform.position = new Vector3(x, position_y, 0);
                     cube Protocube = new_cube.GetComponent<cube>();
                     Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
@@ -610,7 +609,7 @@ public class game_controller : MonoBehaviour
             }
             else if (Mathf.Abs(x - player_x) > 0.535f)
             {
-                GameObject new_cube = (GameObject)Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
+                GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                 new_cube.transform.position = new Vector3(x, position_y, 0);
                 cube Protocube = new_cube.GetComponent<cube>();
                 Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
@@ -635,7 +634,7 @@ public class game_controller : MonoBehaviour
                 }
                 else 
                 {
-                    GameObject new_cube = (GameObject)Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
+                    GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                     new_cube.transform.position = new Vector3(x, position_y, 0);
                     cube Protocube = new_cube.GetComponent<cube>();
                     Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
@@ -649,7 +648,7 @@ public class game_controller : MonoBehaviour
             }
             else 
             {
-                GameObject new_cube = (GameObject)Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
+                GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                 new_cube.transform.position = new Vector3(x, position_y, 0);
                 cube Protocube = new_cube.GetComponent<cube>();
                 Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);

@@ -29,7 +29,7 @@ public class object_pool : MonoBehaviour
 
     private void cread_evaluate()
     {
-        GameObject obj = (GameObject)Instantiate(_evaluate);
+        GameObject obj = Instantiate(_evaluate);
         obj.transform.parent = transform;
         evaluate_pool.Add(obj);
         obj.SetActive(false);
@@ -73,7 +73,7 @@ public class object_pool : MonoBehaviour
     List<GameObject> grade_pool;
     private void cread_grade()
     {
-        GameObject obj = (GameObject)Instantiate(_grade);
+        GameObject obj = Instantiate(_grade);
         obj.transform.parent = transform;
         grade_pool.Add(obj);
         obj.SetActive(false);
@@ -116,7 +116,7 @@ public class object_pool : MonoBehaviour
     List<GameObject> player4_idol_pool;
     private void cread_idol()
     {
-        GameObject obj = (GameObject)Instantiate(_player4_idol);
+        GameObject obj = Instantiate(_player4_idol);
         obj.transform.parent = transform;
         player4_idol_pool.Add(obj);
         obj.SetActive(false);

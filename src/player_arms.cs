@@ -88,7 +88,7 @@ public class player_arms : MonoBehaviour
                 {
                     List<cube> cubes = blow(collision);
                     // cubes[0] is always the block that was hit. blow(Collider2D) adds it first.
-                    cube _cube_center = cubes[0].GetComponent<cube>();
+                    cube _cube_center = cubes[0];
                     if (cubes.Count == 1)
                     {
                         _cube_center.life_time -= power;
@@ -112,7 +112,7 @@ public class player_arms : MonoBehaviour
                                 continue;
                             }
 
-                            cube _cube_near = cubes[i].GetComponent<cube>();
+                            cube _cube_near = cubes[i];
                             // Once the centre dies, every later neighbour is set to zero life and
                             // breaks with it. Neighbours checked before that point only took
                             // damage.
@@ -284,8 +284,7 @@ public class player_arms : MonoBehaviour
     }
     public static List<cube> blow(RaycastHit2D ray)
     {
-        Collider2D _rayCollider2d = ray.transform.GetComponent<Collider2D>();
-        return blow(_rayCollider2d);
+        return blow(ray.transform.GetComponent<Collider2D>());
     }
 
     //死亡
@@ -309,7 +308,6 @@ public class player_arms : MonoBehaviour
     {
         // Score is Base × count² / 10. For example, 100 with 4 blocks gives 160, and a single
         // block gives 10.
-        float _sorce = Base * count * (count / 10);
-        return _sorce;
+        return Base * count * (count / 10);
     }
 }

@@ -638,7 +638,7 @@ public class player_move : MonoBehaviour {
                         List<cube> cube_list = player_arms.blow(hit);
                         // blow() is indexed at 0 without a count check, so it must return at least
                         // the hit cube.
-                        cube _cube_transform = cube_list[0].GetComponent<cube>();
+                        cube _cube_transform = cube_list[0];
                         if (cube_list.Count == 1)//点击情况一
                         {
 
@@ -667,7 +667,7 @@ public class player_move : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    cube _cube_3 = cube_list[i].GetComponent<cube>();
+                                    cube _cube_3 = cube_list[i];
                                     // Once the first cube of the chain is dead, every other cube
                                     // in the chain is zeroed regardless of its own life.
                                     if (_cube_transform.life_time <= 0)
@@ -875,8 +875,7 @@ public class player_move : MonoBehaviour {
         // Score grows with the square of the chain length: Base*count*(count/10); with Base 100,
         // one cube gives 10, five give 250, nine give 810. count is a float so count/10 is not
         // truncated to zero.
-        float ans = Base * count * (count / 10); 
-        return ans;
+        return Base * count * (count / 10);
     }
 
     #region 无敌时间
