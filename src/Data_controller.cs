@@ -110,7 +110,7 @@ public class data_controller : MonoBehaviour
     public void add_money(int add = 0, bool is_lerp = false) //计算金币数量，然后积分统一计算方式，is_lerp：加钱失效
     {
         // The animated path never writes PlayerPrefs, so coins added this way are kept in memory
-        // only until a later non-animated add or SeveMoney saves them.
+        // only until a later non-animated add or SaveMoney saves them.
         if (is_lerp) //加钱动画
         {
             float main = money;
@@ -129,7 +129,7 @@ public class data_controller : MonoBehaviour
     /// Saves coins without touching the on-screen text, so the display stays stale until the next
     /// add_money.
     /// </summary>
-    public void SeveMoney(int moneyAdd)
+    public void SaveMoney(int moneyAdd)
     {
         money += moneyAdd;
         PlayerPrefs.SetInt("money", money);

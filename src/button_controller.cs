@@ -380,7 +380,7 @@ public class button_controller : MonoBehaviour
 
             // The coins are added, then saved as well.
             _data_controller.add_money(gold, true);
-            _data_controller.SeveMoney(gold);
+            _data_controller.SaveMoney(gold);
         }
 
     }

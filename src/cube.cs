@@ -247,11 +247,11 @@ public class cube : MonoBehaviour
                 else
                 {
                     // player3 crushes any block except a bomb. Only the four colour blocks give it
-                    // score, using its own Sorce at base 100 and count 1.
+                    // score, using its own Score at base 100 and count 1.
                     Die();
                     if (cube_ID == Cube_ID.blue || cube_ID == Cube_ID.green || cube_ID == Cube_ID.red || cube_ID == Cube_ID.yellow)
                     {
-                        int _score = (int)collision.gameObject.GetComponent<player_move>().Sorce(100f, 1);
+                        int _score = (int)collision.gameObject.GetComponent<player_move>().Score(100f, 1);
                         _data_controller.add_score(_score, false, true);
                         score_show(_score);
                     }

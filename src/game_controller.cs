@@ -92,7 +92,7 @@ public class game_controller : MonoBehaviour
     /// </summary>
     private IEnumerator mode_row_start() //优先级2
     {
-        Creat_prop();
+        Create_prop();
         yield return new WaitForSeconds(4);
         for (int i = 0; i < 3; i++)
         {
@@ -465,37 +465,37 @@ public class game_controller : MonoBehaviour
         {
             // Each branch checks against the running sum of weights, so each block is picked in
             // proportion to its own weight; an unset prefab falls through to yellow.
-            float randodm = Random.Range(0, all);								//只有一种颜色将始终只有这个颜色的方块落下
-            if (randodm <= red)
+            float random = Random.Range(0, all);								//只有一种颜色将始终只有这个颜色的方块落下
+            if (random <= red)
             { if (_red_cube)
                 { return _red_cube; }
             }
-            else if (randodm <= green + red)
+            else if (random <= green + red)
             { if (_green_cube)
                 { return _green_cube; }
             }
-            else if (randodm <= blue + green + red)
+            else if (random <= blue + green + red)
             { if (_blue_cube)
                 { return _blue_cube; }
             }
-            else if (randodm <= yellow + blue + green + red)
+            else if (random <= yellow + blue + green + red)
             { if (_yellow_cube)
                 { return _yellow_cube; }
             }
-            else if (randodm <= gold + yellow + blue + green + red)
+            else if (random <= gold + yellow + blue + green + red)
             { if (_gold_cube)
                 { return _gold_cube;}
             }
-            else if (randodm <= artillery + gold + yellow + blue + green + red)
+            else if (random <= artillery + gold + yellow + blue + green + red)
             { if (_artillery_cube)
                 { return _artillery_cube;}
             }
-            else if (randodm <= bomb + artillery + gold+ yellow + blue + green + red)
+            else if (random <= bomb + artillery + gold+ yellow + blue + green + red)
             {
                 if (_bomb_cube)
                 { return _bomb_cube;}
             }
-            else if (randodm <= iron + bomb + artillery + gold + yellow + blue + green + red)
+            else if (random <= iron + bomb + artillery + gold + yellow + blue + green + red)
             {
                 if (_iron_cube)
                 { return _iron_cube; }
@@ -510,20 +510,20 @@ public class game_controller : MonoBehaviour
     {
         // Weights need not sum to 1 here; the draw is scaled to their total.
         float all = red + green + blue + yellow;
-        float randodm = Random.Range(0, all);								//只有一种颜色将始终只有这个颜色的方块落下
-        if (randodm <= red)
+        float random = Random.Range(0, all);								//只有一种颜色将始终只有这个颜色的方块落下
+        if (random <= red)
         { if (_red_cube)
             { return _red_cube; }
         }
-        else if (randodm <= green + red)
+        else if (random <= green + red)
         { if (_green_cube)
             { return _green_cube; }
         }
-        else if (randodm <= blue + green + red)
+        else if (random <= blue + green + red)
         { if (_blue_cube)
             { return _blue_cube; }
         }
-        else if (randodm <= yellow + blue + green + red)
+        else if (random <= yellow + blue + green + red)
         { if (_yellow_cube)
             { return _yellow_cube; }
         }
@@ -669,7 +669,7 @@ public class game_controller : MonoBehaviour
             cube_positions.RemoveAt(0);
     }
 
-    public void Creat_prop()
+    public void Create_prop()
     {
         switch (Random.Range(0,5))
         {

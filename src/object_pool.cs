@@ -27,7 +27,7 @@ public class object_pool : MonoBehaviour
 
     }
 
-    private void cread_evaluate()
+    private void create_evaluate()
     {
         GameObject obj = Instantiate(_evaluate);
         obj.transform.parent = transform;
@@ -40,7 +40,7 @@ public class object_pool : MonoBehaviour
         {
             for (int i = 0; i < 10; i++)
             {
-                cread_evaluate();
+                create_evaluate();
             }
         }
     }
@@ -58,7 +58,7 @@ public class object_pool : MonoBehaviour
             }
             else if (i == evaluate_pool.Count - 1)
             {
-                cread_evaluate();
+                create_evaluate();
                 return evaluate_pool[i + 1];
             }
         }
@@ -71,7 +71,7 @@ public class object_pool : MonoBehaviour
     [SerializeField]
     GameObject _grade;
     List<GameObject> grade_pool;
-    private void cread_grade()
+    private void create_grade()
     {
         GameObject obj = Instantiate(_grade);
         obj.transform.parent = transform;
@@ -84,7 +84,7 @@ public class object_pool : MonoBehaviour
         {
             for (int i = 0; i < 10; i++)
             {
-                cread_grade();
+                create_grade();
             }
         }
     }
@@ -101,7 +101,7 @@ public class object_pool : MonoBehaviour
             }
             else if (i == grade_pool.Count - 1)
             {
-                cread_grade();
+                create_grade();
                 return grade_pool[i + 1];
             }
         }
@@ -114,7 +114,7 @@ public class object_pool : MonoBehaviour
     [SerializeField]
     GameObject _player4_idol;
     List<GameObject> player4_idol_pool;
-    private void cread_idol()
+    private void create_idol()
     {
         GameObject obj = Instantiate(_player4_idol);
         obj.transform.parent = transform;
@@ -127,7 +127,7 @@ public class object_pool : MonoBehaviour
         {
             for (int i = 0; i < 10; i++)
             {
-                cread_idol();
+                create_idol();
             }
         }
     }
@@ -144,7 +144,7 @@ public class object_pool : MonoBehaviour
             }
             else if (i == player4_idol_pool.Count - 1)
             {
-                cread_idol();
+                create_idol();
                 return player4_idol_pool[i + 1];
             }
         }

@@ -94,8 +94,8 @@ public class player_arms : MonoBehaviour
                         _cube_center.life_time -= power;
                         if (_cube_center.life_time <= 0)
                         {
-                            _data_controller.add_score((int)Sorce(100, cubes.Count), false, false);
-                            _cube.score_show((int)Sorce(100, cubes.Count));
+                            _data_controller.add_score((int)Score(100, cubes.Count), false, false);
+                            _cube.score_show((int)Score(100, cubes.Count));
                         }
                         _cube_center.attacked();
                     }
@@ -137,7 +137,7 @@ public class player_arms : MonoBehaviour
 
                         if (_cube_center.life_time <= 0)
                         {
-                            int _score = (int)Sorce(100, cubes.Count);
+                            int _score = (int)Score(100, cubes.Count);
                             _data_controller.add_score(_score, false, true);
                             _cube.score_show(_score);
 
@@ -150,7 +150,7 @@ public class player_arms : MonoBehaviour
                             }
                             else if (cubes.Count >= 5)
                             {
-                                GameObject.Find("Game").GetComponent<game_controller>().Creat_prop();
+                                GameObject.Find("Game").GetComponent<game_controller>().Create_prop();
                             }
                         }
 
@@ -304,7 +304,7 @@ public class player_arms : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private float Sorce(float Base, float count)
+    private float Score(float Base, float count)
     {
         // Score is Base × count² / 10. For example, 100 with 4 blocks gives 160, and a single
         // block gives 10.

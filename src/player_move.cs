@@ -97,7 +97,7 @@ public class player_move : MonoBehaviour {
 
     private bool away;
     private float away_time;
-    private string away_Stuggle;
+    private string away_Struggle;
     // arms prefabs
     [SerializeField]
     private GameObject _player1_arms;
@@ -107,7 +107,7 @@ public class player_move : MonoBehaviour {
     private GameObject _player4_arms;
 
     //arms pool
-    List<GameObject> Poll_object_arms;
+    List<GameObject> Pool_object_arms;
 
 
 
@@ -142,7 +142,7 @@ public class player_move : MonoBehaviour {
         // Attack_speed take effect only after the current cooldown ends.
         attack_speed = Attack_speed;
 
-        Poll_object_arms = new List<GameObject>();
+        Pool_object_arms = new List<GameObject>();
 
         //控制器初始化
         easy_touch = Instantiate(_easy_touch);
@@ -489,18 +489,18 @@ public class player_move : MonoBehaviour {
                 {
                     // While held, alternating full left and right pushes past 0.7 each cut
                     // away_time by 0.5; pushing the same way twice counts once.
-                    if (away_Stuggle == null || away_Stuggle == "left")
+                    if (away_Struggle == null || away_Struggle == "left")
                     {
                         away_time -= 0.5f;
-                        away_Stuggle = "right";
+                        away_Struggle = "right";
                     }
                 }
                 if (x > 0.7f)
                 {
-                    if (away_Stuggle == null || away_Stuggle == "right")
+                    if (away_Struggle == null || away_Struggle == "right")
                     {
                         away_time -= 0.5f;
-                        away_Stuggle = "left";
+                        away_Struggle = "left";
                     }
                 }
             }
@@ -515,13 +515,13 @@ public class player_move : MonoBehaviour {
 
         // The pool grows by instantiating until it holds 11 projectiles, then reuses inactive
         // ones. If all 11 are active, arms keeps the last used projectile and it is repositioned.
-        if (Poll_object_arms.Count > 10)
+        if (Pool_object_arms.Count > 10)
         {
-            for (int i = 0; i < Poll_object_arms.Count; i++)
+            for (int i = 0; i < Pool_object_arms.Count; i++)
             {
-                if (!Poll_object_arms[i].activeInHierarchy)
+                if (!Pool_object_arms[i].activeInHierarchy)
                 {
-                    arms = Poll_object_arms[i];
+                    arms = Pool_object_arms[i];
                     arms.SetActive(true);
                     break;
                 }
@@ -536,7 +536,7 @@ public class player_move : MonoBehaviour {
             _player_arms.set_object_pool(_object_pool);
             _player_arms.set_player_move(this);
 
-            Poll_object_arms.Add(arms);
+            Pool_object_arms.Add(arms);
 
         }
 
@@ -563,13 +563,13 @@ public class player_move : MonoBehaviour {
     void player2_attack()
     {
         Managers._Audio.Play_sound(_audio_player2_attack);
-        if (Poll_object_arms.Count > 10)
+        if (Pool_object_arms.Count > 10)
         {
-            for (int i = 0; i < Poll_object_arms.Count; i++)
+            for (int i = 0; i < Pool_object_arms.Count; i++)
             {
-                if (!Poll_object_arms[i].activeInHierarchy)
+                if (!Pool_object_arms[i].activeInHierarchy)
                 {
-                    arms = Poll_object_arms[i];
+                    arms = Pool_object_arms[i];
                     arms.SetActive(true);
                     break;
                 }
@@ -586,7 +586,7 @@ public class player_move : MonoBehaviour {
             _player_arms.set_player_move(this);
 
 
-            Poll_object_arms.Add(arms);
+            Pool_object_arms.Add(arms);
 
         }
 
@@ -647,8 +647,8 @@ public class player_move : MonoBehaviour {
 
                             if (_cube_transform.life_time <= 0)
                             {
-                                _data_controller.add_score((int)Sorce(100f, cube_list.Count));
-                                _cube.score_show((int)Sorce(100,cube_list.Count));
+                                _data_controller.add_score((int)Score(100f, cube_list.Count));
+                                _cube.score_show((int)Score(100,cube_list.Count));
                             }
 
                             _cube_transform.attacked();
@@ -697,9 +697,9 @@ public class player_move : MonoBehaviour {
                             }
                             if(_cube_transform.life_time<=0)
                             {
-                                int sorce = (int)Sorce(100f, cube_list.Count);
-                                _data_controller.add_score(sorce, false, true);
-                                _cube.score_show(sorce);
+                                int _score = (int)Score(100f, cube_list.Count);
+                                _data_controller.add_score(_score, false, true);
+                                _cube.score_show(_score);
 
                                 GameObject.Find("player").GetComponent<player_move>().Evaluate_show(cube_list.Count);
                                 
@@ -711,7 +711,7 @@ public class player_move : MonoBehaviour {
                                 }
                                 else if(cube_list.Count>=5)
                                 {
-                                    GameObject.Find("Game").GetComponent<game_controller>().Creat_prop();
+                                    GameObject.Find("Game").GetComponent<game_controller>().Create_prop();
                                 }
                             }
                             _cube_transform.attacked();
@@ -726,13 +726,13 @@ public class player_move : MonoBehaviour {
     void player4_attack()
     {
         Managers._Audio.Play_sound(_audio_player4_attack);
-        if (Poll_object_arms.Count > 10)
+        if (Pool_object_arms.Count > 10)
         {
-            for (int i = 0; i < Poll_object_arms.Count; i++)
+            for (int i = 0; i < Pool_object_arms.Count; i++)
             {
-                if (!Poll_object_arms[i].activeInHierarchy)
+                if (!Pool_object_arms[i].activeInHierarchy)
                 {
-                    arms = Poll_object_arms[i];
+                    arms = Pool_object_arms[i];
                     arms.SetActive(true);
                     break;
                 }
@@ -746,7 +746,7 @@ public class player_move : MonoBehaviour {
             _player_arms.set_object_pool(_object_pool);
             _player_arms.set_player_move(this);
 
-            Poll_object_arms.Add(arms);
+            Pool_object_arms.Add(arms);
 
         }
 
@@ -870,7 +870,7 @@ public class player_move : MonoBehaviour {
 
     }
     //元素球伤害计算
-    public float Sorce(float Base,float count)
+    public float Score(float Base,float count)
     {
         // Score grows with the square of the chain length: Base*count*(count/10); with Base 100,
         // one cube gives 10, five give 250, nine give 810. count is a float so count/10 is not

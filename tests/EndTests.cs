@@ -58,7 +58,7 @@ public class EndTests : RoundPlay
         cube gold = Block(cube.Cube_ID.gold, 8, 1);
         Do("wait 0.02");
         gold.Die();
-        round.Creat_prop();
+        round.Create_prop();
         Do("wait 0.5");
         GameObject prop = GameObject.FindWithTag("prop");
         Die();
