@@ -58,7 +58,7 @@ public class button_controller : MonoBehaviour
     private Sprite _button_audioSwitch_sprite_close;
 
 
-    private game_controller __game;
+    private game_controller _game_controller;
 
 
     private bool select_role_finish;
@@ -898,25 +898,25 @@ public class button_controller : MonoBehaviour
                 player_obj.transform.parent = game_obj.transform;
 
 
-                player_move player_mo = player_obj.GetComponent<player_move>();
-                player_mo.set_data_controller(_data_controller);
+                player_move _player_move = player_obj.GetComponent<player_move>();
+                _player_move.set_data_controller(_data_controller);
 
                 // This flag is set before the rest of the setup and is cleared again only by the
                 // restart coroutine.
                 select_role_finish = true;
 
 
-                __game = game_obj.GetComponent<game_controller>();
-                __game.set_player(player_obj);
-                __game.set_data_controller(_data_controller);
+                _game_controller = game_obj.GetComponent<game_controller>();
+                _game_controller.set_player(player_obj);
+                _game_controller.set_data_controller(_data_controller);
 
 
                 // The meaning of these tuning values is defined in player_move.
-                player_mo.player_flush(3, 700, 4, 0.2f, 20, 1);
+                _player_move.player_flush(3, 700, 4, 0.2f, 20, 1);
 
                 // The object pool is taken from the freshly instantiated Game object, so
                 // set_player must already have been called on the same instance.
-                player_mo.set_object_pool(__game.GetComponent<object_pool>());
+                _player_move.set_object_pool(_game_controller.GetComponent<object_pool>());
 
 
                 _game.GetComponentInChildren<Life_time>().init();
@@ -1062,18 +1062,18 @@ public class button_controller : MonoBehaviour
         _window_return.SetActive(false);
         Time.timeScale = 1;
 
-        if (__game)
+        if (_game_controller)
         {
-            __game.Scene_stop();
-            __game.enabled = false;
+            _game_controller.Scene_stop();
+            _game_controller.enabled = false;
         }
 
         // Find is called twice. Both calls rely on Select_role_start having named the instance
         // "player".
         if (GameObject.Find("player"))
         {
-            player_move player_M = GameObject.Find("player").GetComponent<player_move>();
-            Destroy(player_M.easy_touch);
+            player_move _player_move = GameObject.Find("player").GetComponent<player_move>();
+            Destroy(_player_move.easy_touch);
         }
 
         button_restart();
@@ -1128,12 +1128,12 @@ public class button_controller : MonoBehaviour
 
     /// <summary>
     /// Stops the running scene and disables its controller before the delayed game-over. This
-    /// throws if no round has been started, because __game is then null.
+    /// throws if no round has been started, because _game_controller is then null.
     /// </summary>
     public void game_over()
     {
-        __game.Scene_stop();
-        __game.enabled = false;
+        _game_controller.Scene_stop();
+        _game_controller.enabled = false;
         StartCoroutine(r_game_over());
     }
 
@@ -1198,11 +1198,11 @@ public class button_controller : MonoBehaviour
         select_role_finish = false;
 
         Managers._Audio.Switch_background_sound(_audio_game_background1);
-        // __game is null if no round was ever started. The Unity null check also treats an already
+        // _game_controller is null if no round was ever started. The Unity null check also treats an already
         // destroyed game as false.
-        if (__game)
+        if (_game_controller)
         {
-            Destroy(__game.gameObject);
+            Destroy(_game_controller.gameObject);
         }
     }
 

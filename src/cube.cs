@@ -376,29 +376,29 @@ public class cube : MonoBehaviour
 
     public void gaiBianXingTai()
     {
-        SpriteRenderer _boom = GetComponent<SpriteRenderer>();
-        if (_boom != null)
+        SpriteRenderer _sprite = GetComponent<SpriteRenderer>();
+        if (_sprite != null)
         {
             if (cube_ID == Cube_ID.blue)
             {
-                _boom.sprite = _blue_pohuai;
+                _sprite.sprite = _blue_pohuai;
             }
             else if (cube_ID == Cube_ID.red)
             {
-                _boom.sprite = _red_pohuai;
+                _sprite.sprite = _red_pohuai;
             }
             else if (cube_ID == Cube_ID.yellow)
             {
-                _boom.sprite = _yellow_pohuai;
+                _sprite.sprite = _yellow_pohuai;
             }
             else if (cube_ID == Cube_ID.green)
             {
-                _boom.sprite = _green_pohuai;
+                _sprite.sprite = _green_pohuai;
             }
             else
             {
                 // Unreachable from attacked, which only calls this for the four colours.
-                _boom.sprite = _green_pohuai;
+                _sprite.sprite = _green_pohuai;
             }
         }
     }

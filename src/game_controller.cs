@@ -66,7 +66,7 @@ public class game_controller : MonoBehaviour
         _object_pool = GetComponent<object_pool>();
         Game_time = 0;
         mode_row_time_copy = mode_row_time;
-        aa = mode_row_time_copy * 2 / 3;
+        mode_row_time_min = mode_row_time_copy * 2 / 3;
         model_start(Game_mode.sure);
         Create_cube_row1(-2.5f);
         Instantiate(_Ready_go);
@@ -191,7 +191,7 @@ public class game_controller : MonoBehaviour
                 // thirds of the starting time; for a start of 30, waits go 30, 28, 26, 24, 22, 20
                 // and stay 20.
                 mode_row_time = mode_row_time_copy;
-                if (mode_row_time_copy > aa) { mode_row_time_copy = mode_row_time_copy - 2; }
+                if (mode_row_time_copy > mode_row_time_min) { mode_row_time_copy = mode_row_time_copy - 2; }
             }
         }
         // Game_time only grows while the game is not paused.
@@ -209,7 +209,7 @@ public class game_controller : MonoBehaviour
     float time_interval_copy;
     float creat_cube_time_copy;
     float positions_number_copy;
-    float aa;
+    float mode_row_time_min;
     /// 游戏的六个模式总控制，每种模式随机刷新的方块种类不同
     private void model_over()
     {
@@ -560,12 +560,12 @@ public class game_controller : MonoBehaviour
                 GameObject new_cube = Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
                 cube_positions.Add(pos);
                 new_cube.transform.position = pos;
-                cube Protocube = new_cube.GetComponent<cube>();
-                Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-                Protocube.set_data_controller(this._data_controller);
-                Protocube.set_game_controller(this);
-                Protocube.set_object_pool(_object_pool);
-                Protocube.transform.parent = this.gameObject.transform;
+                cube _cube = new_cube.GetComponent<cube>();
+                _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+                _cube.set_data_controller(this._data_controller);
+                _cube.set_game_controller(this);
+                _cube.set_object_pool(_object_pool);
+                _cube.transform.parent = this.gameObject.transform;
             }
         }
         else
@@ -573,12 +573,12 @@ public class game_controller : MonoBehaviour
             GameObject new_cube = Instantiate(this.Random_cube(red_odds, green_odds, blue_odds, yellow_odds, gold_odds, artillery_odds, bomb_odds, iron_odds));
             cube_positions.Add(pos);
             new_cube.transform.position = pos;
-            cube Protocube = new_cube.GetComponent<cube>();
-            Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-            Protocube.set_data_controller(this._data_controller);
-            Protocube.set_game_controller(this);
-            Protocube.set_object_pool(_object_pool);
-            Protocube.transform.parent = this.gameObject.transform;
+            cube _cube = new_cube.GetComponent<cube>();
+            _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+            _cube.set_data_controller(this._data_controller);
+            _cube.set_game_controller(this);
+            _cube.set_object_pool(_object_pool);
+            _cube.transform.parent = this.gameObject.transform;
         }
 
     }
@@ -599,24 +599,24 @@ public class game_controller : MonoBehaviour
                 {
                     GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                     new_cube.transform.position = new Vector3(x, position_y, 0);
-                    cube Protocube = new_cube.GetComponent<cube>();
-                    Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-                    Protocube.set_data_controller(this._data_controller);
-                    Protocube.set_game_controller(this);
-                    Protocube.set_object_pool(_object_pool);
-                    Protocube.transform.parent = this.gameObject.transform;
+                    cube _cube = new_cube.GetComponent<cube>();
+                    _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+                    _cube.set_data_controller(this._data_controller);
+                    _cube.set_game_controller(this);
+                    _cube.set_object_pool(_object_pool);
+                    _cube.transform.parent = this.gameObject.transform;
                 }
             }
             else if (Mathf.Abs(x - player_x) > 0.535f)
             {
                 GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                 new_cube.transform.position = new Vector3(x, position_y, 0);
-                cube Protocube = new_cube.GetComponent<cube>();
-                Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-                Protocube.set_data_controller(this._data_controller);
-                Protocube.set_game_controller(this);
-                Protocube.set_object_pool(_object_pool);
-                Protocube.transform.parent = this.gameObject.transform;
+                cube _cube = new_cube.GetComponent<cube>();
+                _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+                _cube.set_data_controller(this._data_controller);
+                _cube.set_game_controller(this);
+                _cube.set_object_pool(_object_pool);
+                _cube.transform.parent = this.gameObject.transform;
             }
         }
     }
@@ -636,27 +636,27 @@ public class game_controller : MonoBehaviour
                 {
                     GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                     new_cube.transform.position = new Vector3(x, position_y, 0);
-                    cube Protocube = new_cube.GetComponent<cube>();
-                    Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-                    Protocube.set_data_controller(this._data_controller);
-                    Protocube.set_game_controller(this);
-                    Protocube.set_object_pool(_object_pool);
-                    Protocube.transform.parent = this.gameObject.transform;
+                    cube _cube = new_cube.GetComponent<cube>();
+                    _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+                    _cube.set_data_controller(this._data_controller);
+                    _cube.set_game_controller(this);
+                    _cube.set_object_pool(_object_pool);
+                    _cube.transform.parent = this.gameObject.transform;
                     // Blocks in the opening row are marked non-normal.
-                    Protocube.is_normal = false;
+                    _cube.is_normal = false;
                 }
             }
             else 
             {
                 GameObject new_cube = Instantiate(this.Random_cube_sure(red_odds, green_odds, blue_odds, yellow_odds));
                 new_cube.transform.position = new Vector3(x, position_y, 0);
-                cube Protocube = new_cube.GetComponent<cube>();
-                Protocube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
-                Protocube.set_data_controller(this._data_controller);
-                Protocube.set_game_controller(this);
-                Protocube.set_object_pool(_object_pool);
-                Protocube.transform.parent = this.gameObject.transform;
-                Protocube.is_normal = false;
+                cube _cube = new_cube.GetComponent<cube>();
+                _cube.cube_flush(cube_gravity_main, cube_gravity, cube_lifetime_shangxian, cube_lifetime_shangxian);
+                _cube.set_data_controller(this._data_controller);
+                _cube.set_game_controller(this);
+                _cube.set_object_pool(_object_pool);
+                _cube.transform.parent = this.gameObject.transform;
+                _cube.is_normal = false;
             }
         }
     }

@@ -638,20 +638,20 @@ public class player_move : MonoBehaviour {
                         List<cube> cube_list = player_arms.blow(hit);
                         // blow() is indexed at 0 without a count check, so it must return at least
                         // the hit cube.
-                        cube _cube_transform = cube_list[0];
+                        cube _cube_center = cube_list[0];
                         if (cube_list.Count == 1)//点击情况一
                         {
 
                             //血量衰减
-                            _cube_transform.life_time -= arms_power;
+                            _cube_center.life_time -= arms_power;
 
-                            if (_cube_transform.life_time <= 0)
+                            if (_cube_center.life_time <= 0)
                             {
                                 _data_controller.add_score((int)Score(100f, cube_list.Count));
                                 _cube.score_show((int)Score(100,cube_list.Count));
                             }
 
-                            _cube_transform.attacked();
+                            _cube_center.attacked();
                         }
                         else if (cube_list.Count > 1)//点击情况2
                         {
@@ -663,39 +663,39 @@ public class player_move : MonoBehaviour {
                                     // In a chain, each cube takes arms_power divided by half the
                                     // chain length; with power 2 and 4 cubes, each cube loses 1. A
                                     // chain of 2 therefore takes full power per cube.
-                                    _cube_transform.life_time -= arms_power / ((float)cube_list.Count / 2);
+                                    _cube_center.life_time -= arms_power / ((float)cube_list.Count / 2);
                                 }
                                 else
                                 {
-                                    cube _cube_3 = cube_list[i];
+                                    cube _cube_near = cube_list[i];
                                     // Once the first cube of the chain is dead, every other cube
                                     // in the chain is zeroed regardless of its own life.
-                                    if (_cube_transform.life_time <= 0)
+                                    if (_cube_center.life_time <= 0)
                                     {
-                                        _cube_3.life_time = 0;
-                                        _cube_3.attacked();
+                                        _cube_near.life_time = 0;
+                                        _cube_near.attacked();
                                     }
                                     else
                                     {
                                      
-                                            _cube_3.life_time -= arms_power / ((float)cube_list.Count / 2);
+                                            _cube_near.life_time -= arms_power / ((float)cube_list.Count / 2);
                                     
-                                        if (_cube_3.life_time <= 0)
+                                        if (_cube_near.life_time <= 0)
                                         {
                                             // A chained cube whose life drops to zero here
                                             // breaks, even though the first cube lives on.
-                                            _cube_3.attacked();
+                                            _cube_near.attacked();
                                             continue;
                                         }
                                         else
                                         {
-                                            _cube_3.attacked();
+                                            _cube_near.attacked();
                                         }
                                     }
                                 }
                                 
                             }
-                            if(_cube_transform.life_time<=0)
+                            if(_cube_center.life_time<=0)
                             {
                                 int _score = (int)Score(100f, cube_list.Count);
                                 _data_controller.add_score(_score, false, true);
@@ -714,7 +714,7 @@ public class player_move : MonoBehaviour {
                                     GameObject.Find("Game").GetComponent<game_controller>().Create_prop();
                                 }
                             }
-                            _cube_transform.attacked();
+                            _cube_center.attacked();
                         }
                     }
                 }
