@@ -1,4 +1,4 @@
-// Jobs 11 and 12: shots, punches, group damage and its rewards, and role 4's blink.
+// Shots, punches, group damage and its rewards, and role 4's blink.
 using System.Linq;
 using UnityEngine;
 using Xunit;

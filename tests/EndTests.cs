@@ -1,4 +1,4 @@
-// Jobs 16 to 18: game over, pause and restart.
+// Game over, pause and restart.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 13 to 15: blocks and the player, coins, props, life and invincibility.
+// Blocks and the player, coins, props, life and invincibility.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 1 to 7 and 19: the start, the menus, coin packs, roles, sound, windows and test keys.
+// The start, the menus, coin packs, roles, sound, windows and test keys.
 using UnityEngine;
 using Xunit;
 

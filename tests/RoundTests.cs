@@ -1,4 +1,4 @@
-// Jobs 8 to 10: a round starts, blocks and modes, moving and jumping.
+// A round starts, blocks and modes, moving and jumping.
 using System.Linq;
 using UnityEngine;
 using Xunit;
